@@ -15,7 +15,7 @@ namespace Bookmarks.NET.Windows
             ThemeManager.SetTheme(this, Settings.Default.Theme);
             int restdaysLeft = Registration.DaysLeftForTrial();
             // Only counts above 1 take the plural word, so 0 and 1 both use the singular.
-            TrialDaysLeft.Text = string.Format(Bookmarks_NET.Properties.Resources.Registration_RestDays, restdaysLeft, restdaysLeft > 1 ? Bookmarks_NET.Properties.Resources.Plural_Days : Bookmarks_NET.Properties.Resources.Plural_Day);
+            TrialDaysLeft.Text = string.Format(Properties.Resources.Registration_RestDays, restdaysLeft, restdaysLeft > 1 ? Properties.Resources.Plural_Days : Properties.Resources.Plural_Day);
             // The bar shows days left directly against its maximum. With the default maximum of
             // 100, 30 days fills 30%.
             ProgressBar.Value = restdaysLeft;
