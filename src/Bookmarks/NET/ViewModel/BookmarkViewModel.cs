@@ -141,7 +141,7 @@ namespace Bookmarks.NET.ViewModel
                 if (string.IsNullOrEmpty(_bookmark.FaviconUri))
                 {
                     Uri uri = new Uri(_bookmark.Url);
-                    _bookmark.FaviconUri = uri.Scheme + "://" + uri.Host + "/favicon.ico";
+                    _bookmark.FaviconUri = uri.Scheme + "://" + uri.Authority + "/favicon.ico";
                 }
                 if (!File.Exists(LocalIconPath))
                 {
