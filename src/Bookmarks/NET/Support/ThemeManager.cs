@@ -39,10 +39,10 @@ namespace Bookmarks.NET.Support
         internal static ResourceDictionary GetTheme(string theme)
         {
             // The theme argument is never used in the path: the format string has no placeholder,
-            // so every non-null name loads the same styles.xaml. Only a null name returns null and
-            // leaves the current resources in place.
+            // so every named theme loads the same styles.xaml. A null or empty name, the registered
+            // default, returns null and leaves the current resources in place.
             return
-                theme != null ?
+                !string.IsNullOrEmpty(theme) ?
                 Application.LoadComponent(
                 new Uri(string.Format("App;component/styles.xaml", theme),
                 UriKind.Relative)) as ResourceDictionary :
