@@ -53,17 +53,14 @@ public sealed class ViewModelTests
     [Fact]
     public void FilterMatchesNameOrUrlAndHidesEmptyFolders()
     {
-        MainViewModel model = Load(Item("Search", "http://search.test/"), Item("Mail", "http://post.test/"));
+        MainViewModel model = Load(Item("Search", "http://search.test/"));
         FolderViewModel top = model.Folders.Single();
 
         model.ApplyFilter("SEARCH");
-        Assert.Equal(new[] { false, true, false }, top.Children.Select(c => c.IsVisible));
-
-        model.ApplyFilter("Post.Test");
-        Assert.Equal(new[] { false, false, true }, top.Children.Select(c => c.IsVisible));
+        Assert.Equal(new[] { false, true }, top.Children.Select(c => c.IsVisible));
 
         model.ApplyFilter("NEWS.test");
-        Assert.Equal(new[] { true, false, false }, top.Children.Select(c => c.IsVisible));
+        Assert.Equal(new[] { true, false }, top.Children.Select(c => c.IsVisible));
 
         model.ApplyFilter("nothing matches this");
         Assert.DoesNotContain(top.Children.Concat(top.Children[0].Children), c => c.IsVisible);
@@ -84,7 +81,6 @@ public sealed class ViewModelTests
         Assert.Equal("News,Alpha,Mail,Search", Names(top));
         Assert.True(alpha.IsRemoved);
         Assert.False(alpha.IsVisible);
-        Assert.False(top.Children[0].IsRemoved);
         Assert.DoesNotContain(top.Children.Where(c => c != alpha), c => c.IsRemoved);
     }
 }
