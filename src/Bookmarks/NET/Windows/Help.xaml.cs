@@ -17,7 +17,7 @@ namespace Bookmarks.NET.Windows
                 // The help file is found relative to the directory of the running executable, not
                 // the current working directory.
                 string path = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
-                Browser.Navigate(new Uri(Path.GetFullPath(path + @"../../../Help/Help.htm")));
+                Browser.Navigate(new Uri(Path.GetFullPath(Path.Combine(path, @"../../../Help/Help.htm"))));
         }
 
         protected override void OnClosed(EventArgs e)
