@@ -48,6 +48,11 @@ public sealed class ViewModelTests
         Assert.Equal("/BookMarks.NET;component/Images/folder_16.png", top.IconPath);
         Assert.Equal("News,A very long title that goes on...,Search", Names(top));
         Assert.Equal("Daily news", ((BookmarkViewModel)top.Children[0].Children.Single()).FullName);
+
+        var changed = new List<string>();
+        top.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+        top.IsExpanded = true;
+        Assert.Contains("IsExpanded", changed);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ namespace Bookmarks.NET.ViewModel
 				if (value != _isExpanded)
 				{
 					_isExpanded = value;
-					this.OnPropertyChanged("Children");
+					this.OnPropertyChanged("IsExpanded");
 				}
 
 				if (this._isExpanded && _parent != null)
