@@ -183,9 +183,8 @@ namespace Bookmarks.NET.ViewModel
 		public void ApplyFilter(string filter)
 		{
 			this.filter = filter;
-			// A length check on the argument. An empty filter would still make every bookmark
-			// visible, via the IsNullOrEmpty test below.
-			Debug.Assert(filter.Length > 0);
+			// An empty filter makes every bookmark visible, via the IsNullOrEmpty test below.
+			Debug.Assert(filter != null);
 			SetVisibility(this);
 			RaiseChildrenChanged(this, "Children");
 			RaiseChildrenChanged(this, "IsSelected");
