@@ -153,10 +153,10 @@ namespace Bookmarks.NET.ViewModel
                     }
                     else
                     {
-                        WebRequest req = WebRequest.Create(_bookmark.FaviconUri);
                         try
                         {
-                            var response = (HttpWebResponse)req.GetResponse();
+                            WebRequest req = WebRequest.Create(_bookmark.FaviconUri);
+                            using (var response = (HttpWebResponse)req.GetResponse())
                             using (System.Drawing.Image img =
                                 System.Drawing.Image.FromStream(response.GetResponseStream()))
                             {
