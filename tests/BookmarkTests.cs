@@ -65,5 +65,11 @@ public sealed class BookmarkTests
             Assert.Equal(new Size(256, 192), preview.Size);
         Assert.False(bookmark.IsPreviewLoading);
         File.Delete(path);
+
+        BookmarkViewModel loaded = Bookmark("about:blank");
+        loaded.LoadPreview();
+        using (Image preview = Image.FromFile(loaded.PreviewImage))
+            Assert.Equal(new Size(256, 192), preview.Size);
+        File.Delete(loaded.PreviewImage);
     }
 }

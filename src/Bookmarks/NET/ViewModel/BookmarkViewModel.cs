@@ -338,17 +338,21 @@ namespace Bookmarks.NET.ViewModel
             bool success = true;
             this.IsPreviewLoading = true;
             this.OnPropertyChanged("StatusVisibility");
-            // When PreviewPath is null or empty, File.Exists returns false and GeneratePreview
-            // receives that same empty path.
+            // When PreviewPath is not set yet, a temporary file is assigned to it first, as
+            // PreviewBitmap does.
             if (!File.Exists(this.PreviewPath))
             {
+                if (string.IsNullOrEmpty(this.PreviewPath))
+                    this.PreviewPath = Path.GetTempFileName();
                 success = this.GeneratePreview(this.URI, this.PreviewPath);
             }
             // A failed generation clears PreviewImage, so the view shows no image instead of a
             // stale path.
             this.PreviewImage = success ? this.PreviewPath : string.Empty;
             this.OnPropertyChanged("PreviewImage");
-            this.IsPreviewLoaded = true;
+            this.IsPreviewLoading = false;
+            this.IsPreviewLoaded = success;
+            this.OnPropertyChanged("StatusVisibility");
             this.OnPropertyChanged("ProgressImage");
         }
 
