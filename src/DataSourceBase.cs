@@ -24,11 +24,6 @@ public abstract class DataSourceBase
         this.applicationPath = path;
     }
 
-    public string GetProfilePath()
-    {
-        return this.profilePath;
-    }
-
     public void SetProfilePath(string path)
     {
         this.profilePath = path;

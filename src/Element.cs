@@ -29,11 +29,6 @@ public sealed class Element
         this.title = title;
     }
 
-    public string GetDateAdded()
-    {
-        return this.dateAdded;
-    }
-
     public void SetDateAdded(string dateAdded)
     {
         this.dateAdded = dateAdded;
