@@ -57,9 +57,9 @@ public sealed class TabContentHost : TabControl
                 {
                     foreach (object o in e.OldItems)
                     {
-                        var preser = FindChildContentPresenter(o);
-                        if(null!=preser)
-                            itemsHolder.Children.Remove(preser);
+                        var presenter = FindChildContentPresenter(o);
+                        if(null!=presenter)
+                            itemsHolder.Children.Remove(presenter);
                     }
                 }
                 UpdateSelectedItem();
@@ -88,30 +88,30 @@ public sealed class TabContentHost : TabControl
             this.CreateChildContentPresenter(selected);
         // Every presenter stays in the panel. Visibility follows the IsSelected of the TabItem
         // stored in Tag.
-        foreach (ContentPresenter preser in itemsHolder.Children)
-            preser.Visibility = (preser.Tag as TabItem).IsSelected ? Visibility.Visible : Visibility.Collapsed;
+        foreach (ContentPresenter presenter in itemsHolder.Children)
+            presenter.Visibility = (presenter.Tag as TabItem).IsSelected ? Visibility.Visible : Visibility.Collapsed;
     }
 
     private ContentPresenter CreateChildContentPresenter(object item)
     {
         if (null == item)
             return null;
-        ContentPresenter preser;
-        preser = FindChildContentPresenter(item);
-        if (null != preser)
-            return preser;
-        preser = new ContentPresenter();
+        ContentPresenter presenter;
+        presenter = FindChildContentPresenter(item);
+        if (null != presenter)
+            return presenter;
+        presenter = new ContentPresenter();
         // A TabItem placed directly in Items carries its content. A data item is the content
         // itself.
-        preser.Content = item is TabItem ? (item as TabItem).Content : item;
-        preser.ContentTemplate = this.SelectedContentTemplate;
-        preser.ContentTemplateSelector = this.SelectedContentTemplateSelector;
-        preser.ContentStringFormat = this.SelectedContentStringFormat;
+        presenter.Content = item is TabItem ? (item as TabItem).Content : item;
+        presenter.ContentTemplate = this.SelectedContentTemplate;
+        presenter.ContentTemplateSelector = this.SelectedContentTemplateSelector;
+        presenter.ContentStringFormat = this.SelectedContentStringFormat;
         // Starts collapsed. UpdateSelectedItem shows it if its tab is selected.
-        preser.Visibility = Visibility.Collapsed;
-        preser.Tag = item is TabItem ? item : this.ItemContainerGenerator.ContainerFromItem(item);
-        itemsHolder.Children.Add(preser);
-        return preser;
+        presenter.Visibility = Visibility.Collapsed;
+        presenter.Tag = item is TabItem ? item : this.ItemContainerGenerator.ContainerFromItem(item);
+        itemsHolder.Children.Add(presenter);
+        return presenter;
     }
 
     private ContentPresenter FindChildContentPresenter(object data)
@@ -122,11 +122,11 @@ public sealed class TabContentHost : TabControl
             return null;
         if (null == this.itemsHolder)
             return null;
-        foreach (ContentPresenter preser in itemsHolder.Children)
+        foreach (ContentPresenter presenter in itemsHolder.Children)
         {
             // Matches by reference on the content object.
-            if (preser.Content == data)
-                return preser;
+            if (presenter.Content == data)
+                return presenter;
         }
         return null;
     }

@@ -73,11 +73,11 @@ namespace Indicator
 
         private static void OnIsRunningPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs arg)
         {
-            var parent = (ProgressIndicator)sender;
+            var indicator = (ProgressIndicator)sender;
             if ((bool)arg.NewValue == true)
-                parent.OnStart();
+                indicator.OnStart();
             else
-                parent.OnStop();
+                indicator.OnStop();
         }
 
         void OnStart()
