@@ -25,6 +25,6 @@ namespace Bookmarks.NET
         /// Any other process with the same name counts as a running copy. Exit(0) runs before
         /// base.OnStartup, so no window opens.
         /// </summary>
-        protected override void OnStartup(StartupEventArgs e) { Process _currentprocess = Process.GetCurrentProcess(); if (Process.GetProcessesByName(_currentprocess.ProcessName).Length > 1) { MessageBoxResult _result = MessageBox.Show(ResourceStrings.GetString(2008559162), ResourceStrings.GetString(2008556212), MessageBoxButton.OK, MessageBoxImage.Information); Environment.Exit(0); } string _appDataFolder = PathProvider.GetAppDataFolder(); base.OnStartup(e); }
+        protected override void OnStartup(StartupEventArgs e) { Process currentProcess = Process.GetCurrentProcess(); if (Process.GetProcessesByName(currentProcess.ProcessName).Length > 1) { MessageBox.Show(ResourceStrings.GetString(2008559162), ResourceStrings.GetString(2008556212), MessageBoxButton.OK, MessageBoxImage.Information); Environment.Exit(0); } PathProvider.GetAppDataFolder(); base.OnStartup(e); }
     }
 }
