@@ -269,10 +269,10 @@ namespace Bookmarks.NET.ViewModel
                 this.allowLoading = false;
                 if (!string.IsNullOrEmpty(this.PreviewPath))
                 {
-                    FileInfo PreviewFile = new FileInfo(this.PreviewPath);
+                    FileInfo previewFile = new FileInfo(this.PreviewPath);
                     // Files under 1200 bytes are treated as failed or empty captures and are
                     // regenerated.
-                    if (PreviewFile.Length < 1200)
+                    if (previewFile.Length < 1200)
                     {
                         this.PreviewPath = string.Empty;
                     }
@@ -325,7 +325,6 @@ namespace Bookmarks.NET.ViewModel
             // Preview is called whatever GeneratePreview returned; success reflects only the
             // GeneratePreview result.
             generator.Preview();
-            generator = null;
             return success;
         }
 
