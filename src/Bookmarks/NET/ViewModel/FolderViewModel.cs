@@ -103,12 +103,12 @@ namespace Bookmarks.NET.ViewModel
 
 			if (folder.Bookmarks != null)
 			{
-				foreach (Bookmark f in folder.Bookmarks)
+				foreach (Bookmark bookmark in folder.Bookmarks)
 				{
 					BookmarkViewModel m = null;
 					foreach (TreeViewItemViewModel item in model.Children)
 					{
-						if (item is BookmarkViewModel && ((BookmarkViewModel)item).URI == f.URI && ((BookmarkViewModel)item).FullName == f.FullName && !((BookmarkViewModel)item).IsRemoved)
+						if (item is BookmarkViewModel && ((BookmarkViewModel)item).URI == bookmark.URI && ((BookmarkViewModel)item).FullName == bookmark.FullName && !((BookmarkViewModel)item).IsRemoved)
 						{
 							m = (BookmarkViewModel)item;
 							break;
@@ -116,7 +116,7 @@ namespace Bookmarks.NET.ViewModel
 					}
 					if (m == null)
 					{
-						m = new BookmarkViewModel(f, model);
+						m = new BookmarkViewModel(bookmark, model);
 						model.Children.Insert(GetBookmarkIndex(model.Children, m.BookmarkName), m);
 					}
 				}

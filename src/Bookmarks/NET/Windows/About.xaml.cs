@@ -26,9 +26,9 @@ namespace Bookmarks.NET.Windows
             {
                 // The nag state comes back as a string, and the literal "Expired" is the only
                 // value that switches to the purchase message.
-                string l = Registration.GetOrAssignNagCount();
+                string nagState = Registration.GetOrAssignNagCount();
 
-                if (l == "Expired")
+                if (nagState == "Expired")
                 {
                     Serial.Content = "Expired use -- purchase to continue";
                 }
