@@ -42,10 +42,8 @@ static class ResourceStrings
         // The lock serializes use of the shared reader and its stream position.
         lock (cache)
         {
-            Dictionary<int, string> dict = cache;
-            int key = id;
             string value;
-            if (dict.TryGetValue(key, out value))
+            if (cache.TryGetValue(id, out value))
             {
                 return value;
             }
@@ -73,15 +71,15 @@ static class ResourceStrings
                 }
             }
 
-            const int magicNumber = 2008555633;
+            const int positionMask = 2008555633;
             // An entry's stream offset is its id XORed with this constant.
-            int position = (id ^ magicNumber);
+            int position = (id ^ positionMask);
             reader.BaseStream.Position = position;
 
-            byte[] key2;
+            byte[] key;
             if (sharedKey != null)
             {
-                key2 = sharedKey;
+                key = sharedKey;
             }
             else
             {
@@ -92,25 +90,25 @@ static class ResourceStrings
                     length = keyLength;
                 if (length == 0)
                 {
-                    key2 = null;
+                    key = null;
                 }
                 else
                 {
-                    key2 = reader.ReadBytes(length);
+                    key = reader.ReadBytes(length);
                 }
             }
 
             int strLen = reader.ReadInt32() ^ position ^ 2058620258;
             // The high bit flags one byte per char and is masked off to leave the byte count.
             // Otherwise the bytes are decoded as UTF-16LE, two per char.
-            bool isMultibyte = ((strLen & 0x80000000) == 0) ? false : true;
+            bool oneBytePerChar = (strLen & 0x80000000) != 0;
 
-            if (isMultibyte)
+            if (oneBytePerChar)
             {
                 strLen &= 0x7fffffff;
             }
 
-            byte[] str = KeystreamCipher.ApplyKeystream(key2, reader.ReadBytes(strLen));
+            byte[] str = KeystreamCipher.ApplyKeystream(key, reader.ReadBytes(strLen));
 
             if (null != publicKeyToken != placeholderMode)
             {
@@ -123,7 +121,7 @@ static class ResourceStrings
                     str[i] = (byte) (str[i] ^ b1);
                 }
             }
-            if (isMultibyte && !placeholderMode)
+            if (oneBytePerChar && !placeholderMode)
             {
                 char[] chars = new char[strLen];
                 for (int i = 0; i < strLen; i++)
