@@ -52,7 +52,7 @@ public sealed class PageSnapshotter
         // has loaded.
         while (wb.ReadyState != WebBrowserReadyState.Complete && sw.ElapsedMilliseconds < 10000)
             Application.DoEvents();
-        sw.Stop(); sw = null;
+        sw.Stop();
         Bitmap bmp = new Bitmap(Bookmarks.NET.Properties.Settings.Default.MainBitmapWidth, Bookmarks.NET.Properties.Settings.Default.MainBitmapHeight);
         Rectangle rect = new Rectangle(0, 0, Bookmarks.NET.Properties.Settings.Default.MainBitmapWidth, Bookmarks.NET.Properties.Settings.Default.MainBitmapHeight);
         wb.DrawToBitmap(bmp, rect);
